@@ -3,8 +3,6 @@ using System.IO;
 using System.Threading.Tasks;
 using System.Windows;
 using Welrora.Core;
-using Welrora.Windows.Common.Interfaces;
-using Welrora.Windows.Constants;
 using Welrora.Windows.Models;
 
 namespace Welrora.Windows.Common

@@ -1,4 +1,3 @@
-using Welrora.Windows.Common.Interfaces;
 
 namespace Welrora.Windows.Common
 {

@@ -1,7 +1,6 @@
 using System.IO;
 using System.Windows;
 using Welrora.Core;
-using Welrora.Windows.Common.Client;
 using Welrora.Windows.Models;
 
 namespace Welrora.Windows.Common

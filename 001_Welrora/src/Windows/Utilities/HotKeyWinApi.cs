@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Input;
+using Keys = System.Windows.Forms.Keys;
 using System.Runtime.InteropServices;
 using System.Windows;
 

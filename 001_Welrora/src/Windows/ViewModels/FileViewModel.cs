@@ -91,7 +91,7 @@ namespace Welrora.Windows.ViewModels
         public string FileAlias
         {
             get { return _fileAlias; }
-            private set
+            set
             {
                 _fileAlias = value;
                 OnPropertyChanged("FileAlias");

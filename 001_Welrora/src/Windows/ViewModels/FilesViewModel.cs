@@ -5,8 +5,6 @@ using Welrora.Windows.Common.Service;
 using Welrora.Windows.WelroraService;
 using Welrora.Windows.Models;
 using Welrora.Windows.Properties;
-using Welrora.Windows.Resources.Strings;
-using Welrora.Windows.Resources.Themes;
 using Welrora.Web.service.Entities.Dto;
 using System;
 using System.Collections.Generic;
@@ -54,14 +52,14 @@ namespace Welrora.Windows.ViewModels
 		private void ShowFileAlias(FileViewModel file)
 		{
 			foreach (var password in _passwords)
-				password.State = password == file ? FileViewModel.VisualState.Alias : FileViewModel.VisualState.Normal;
+				password.State = password == file ? FileViewModel.VisualState.ShowFileAlias : FileViewModel.VisualState.Normal;
 			LoadHistory(file);
 		}
 
 		private void ShowMembers(FileViewModel file)
 		{
 			foreach (var password in _passwords)
-				password.State = password == file ? FileViewModel.VisualState.Members : FileViewModel.VisualState.Normal;
+				password.State = password == file ? FileViewModel.VisualState.ShowMembers : FileViewModel.VisualState.Normal;
 			LoadHistory(file);
 		}
 
@@ -71,7 +69,7 @@ namespace Welrora.Windows.ViewModels
 			// returns it to Normal, so the command toggles.
 			foreach (var password in _passwords)
 				password.State = password == file && file.State == FileViewModel.VisualState.Normal
-					? FileViewModel.VisualState.History : FileViewModel.VisualState.Normal;
+					? FileViewModel.VisualState.ShowHistory : FileViewModel.VisualState.Normal;
 			LoadHistory(file);
 		}
 
@@ -114,7 +112,7 @@ namespace Welrora.Windows.ViewModels
 				// The session key is recovered by decrypting the current header with this device's
 				// private key, so members are re-keyed without touching the file body.
 				var data = new CryptedData(response.Response.Header, null);
-				Crypto.Dencrypt(data, App.Storage.Keys.LocalKeys.Private);
+				Crypto.Dencrypt<byte[]>(data, App.Storage.Keys.LocalKeys.Private);
 				headers = Crypto.Encrypt(file, data.SessionKey, dictionary).Headers;
 			}
 

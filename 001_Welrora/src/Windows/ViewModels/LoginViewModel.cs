@@ -8,7 +8,6 @@ using System;
 using System.Threading.Tasks;
 using System.Windows;
 using Welrora.Windows.Common.Service;
-using WindowsInput.Native;
 
 namespace Welrora.Windows.ViewModels
 {

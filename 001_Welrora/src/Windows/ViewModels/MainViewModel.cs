@@ -12,7 +12,6 @@ using Welrora.Core;
 using Welrora.Windows.Common;
 using Welrora.Windows.Common.Service;
 using Welrora.Windows.WelroraService;
-using Welrora.Windows.Managers;
 using Welrora.Windows.Models;
 using Welrora.Windows.Properties;
 using Welrora.Windows.Windows;
@@ -281,7 +280,7 @@ namespace Welrora.Windows.ViewModels
 			else
 			{
 				ShowEncrypedForMessage();
-				result = new EncryptedMessage<string>(registerResponse.Response);
+				result = new EncryptedMessage<string>(registerResponse.Response, registerResponse.Response);
 			}
 
 			return result;

@@ -99,7 +99,7 @@ namespace Welrora.Windows.ViewModels
                 return _name;
             }
 
-            private set
+            set
             {
                 _name = value;
                 OnPropertyChanged("Name");
@@ -111,7 +111,7 @@ namespace Welrora.Windows.ViewModels
             {
                 return _login;
             }
-            private set
+            set
             {
                 if (_login == value)
                     return;
@@ -126,7 +126,7 @@ namespace Welrora.Windows.ViewModels
             {
                 return _password;
             }
-            private set
+            set
             {
                 if (_password == value)
                 {
