@@ -175,8 +175,14 @@ namespace Welrora.Windows.ViewModels
 			passwordBox.Clear();
 		}
 
+		/// <summary>
+		/// Opens one editor of a row whose values are shown; a hidden row stays hidden.
+		/// </summary>
 		private void Show(PasswordViewModel password, PasswordViewModel.VisualState state)
 		{
+			if (password.State == PasswordViewModel.VisualState.Hiden || password.State == PasswordViewModel.VisualState.EnterPassword)
+				return;
+
 			foreach (var p in _passwords)
 				p.State = p == password ? state : PasswordViewModel.VisualState.Hiden;
 		}

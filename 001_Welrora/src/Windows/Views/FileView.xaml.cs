@@ -18,21 +18,9 @@ namespace Welrora.Windows.Views
     /// <summary>
     /// User control for viewing selected file.
     /// </summary>
-    public class FileView : UserControl, IComponentConnector
+    public partial class FileView : UserControl
     {
         private FileViewModel _viewModel;
-        internal Grid MainGrid;
-        internal TextBox EditAliasTextBox;
-        internal Button MembersButton;
-        internal Popup MembersPanel;
-        internal Grid SaveChangedConfirmationPanel;
-        internal VisualStateGroup CommonStates;
-        internal VisualState Normal;
-        internal VisualState ShowFileAlias;
-        internal VisualState ShowMembers;
-        internal Grid HistoryPanel;
-        internal VisualState ShowHistory;
-        private bool _contentLoaded;
 
         /// <summary>
         /// Creates UI element instance.
@@ -108,85 +96,5 @@ namespace Welrora.Windows.Views
         {
             SaveChangedConfirmationPanel.Visibility = Visibility.Collapsed;
         }
-
-        [DebuggerNonUserCode]
-        [GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        public void InitializeComponent()
-        {
-            if (_contentLoaded)
-            {
-                return;
-            }
-            _contentLoaded = true;
-            Application.LoadComponent(this,
-                new Uri("/Welrora;component/views/fileview.xaml", UriKind.Relative));
-        }
-
-        [DebuggerNonUserCode]
-        [GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        internal Delegate _CreateDelegate(Type delegateType, string handler)
-        {
-            return Delegate.CreateDelegate(delegateType, this, handler);
-        }
-
-        #region IComponentConnector Members
-
-        [EditorBrowsable(EditorBrowsableState.Never)]
-        [DebuggerNonUserCode]
-        [GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        void IComponentConnector.Connect(int connectionId, object target)
-        {
-            switch (connectionId)
-            {
-                case 1:
-                    MainGrid = (Grid) target;
-                    break;
-                case 2:
-                    EditAliasTextBox = (TextBox) target;
-                    EditAliasTextBox.IsVisibleChanged += TextBox_OnIsVisibleChanged;
-                    EditAliasTextBox.LostFocus += TextBox_OnLostFocus;
-                    break;
-                case 3:
-                    MembersButton = (Button) target;
-                    break;
-                case 4:
-                    MembersPanel = (Popup) target;
-                    break;
-                case 5:
-                    SaveChangedConfirmationPanel = (Grid) target;
-                    break;
-                case 6:
-                    ((Button) target).Click +=
-                        CancelSaveChangedButton_OnClick;
-                    break;
-                case 7:
-                    ((Button) target).Click +=
-                        SaveChangesConfirmationButton_OnClick;
-                    break;
-                case 8:
-                    HistoryPanel = (Grid) target;
-                    break;
-                case 9:
-                    CommonStates = (VisualStateGroup) target;
-                    break;
-                case 10:
-                    Normal = (VisualState) target;
-                    break;
-                case 11:
-                    ShowFileAlias = (VisualState) target;
-                    break;
-                case 12:
-                    ShowMembers = (VisualState) target;
-                    break;
-                case 13:
-                    ShowHistory = (VisualState) target;
-                    break;
-                default:
-                    _contentLoaded = true;
-                    break;
-            }
-        }
-
-        #endregion
     }
 }
