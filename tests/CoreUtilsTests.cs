@@ -27,7 +27,7 @@ namespace Welrora.Tests
 
             Assert.True(ids.Equals(new[] { "3", "1", "2" }, (x, y) => x.ToString() == y));
             Assert.False(ids.Equals(new[] { "3", "1" }, (x, y) => x.ToString() == y));
-            Assert.False(ids.Equals(new[] { "1", "1", "2" }, (x, y) => x.ToString() == y));
+            Assert.False(new[] { 1, 1, 2 }.Equals(new[] { "1", "2", "2" }, (x, y) => x.ToString() == y));
         }
     }
 }

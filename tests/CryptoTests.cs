@@ -59,15 +59,17 @@ namespace Welrora.Tests
         }
 
         [Fact]
-        public void RecryptKeepsTheSessionKeySoTheOldHeaderOpensTheNewBody()
+        public void RecryptAndEncryptWithTheSessionKeyLetTheOldHeaderOpenTheNewBody()
         {
             var original = Crypto.Encrypt(Encoding.UTF8.GetBytes("first version"), First.Public);
             var header = original.Headers.Values.Single();
 
             var edited = Crypto.Recrypt(Encoding.UTF8.GetBytes("second version"), header, First.Private);
+            var saved = Crypto.Encrypt("third version", original.SessionKey, new Dictionary<Guid, byte[]>());
 
             Assert.Equal(original.SessionKey, edited.SessionKey);
             Assert.Equal("second version", Encoding.UTF8.GetString(Crypto.Dencrypt<byte[]>(new CryptedData(header, edited.Body), First.Private)));
+            Assert.Equal("third version", Crypto.Dencrypt<string>(new CryptedData(header, saved.Body), First.Private));
         }
 
         [Fact]
