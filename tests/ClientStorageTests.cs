@@ -75,7 +75,7 @@ namespace Welrora.Tests
             Assert.NotEqual(data, protectedData);
             Assert.Equal(data, Dpapi.Unprotect(protectedData, Entropy));
             Assert.Equal(data, Dpapi.Unprotect(Dpapi.Protect(data)));
-            Assert.Null(Dpapi.Unprotect(Encoding.UTF8.GetBytes("not protected by anyone"), Entropy));
+            Assert.Null(Dpapi.Unprotect(protectedData, new byte[16]));
         }
     }
 }
