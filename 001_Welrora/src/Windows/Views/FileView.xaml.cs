@@ -1,12 +1,7 @@
-using System;
-using System.CodeDom.Compiler;
 using System.ComponentModel;
-using System.Diagnostics;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Controls.Primitives;
 using System.Windows.Input;
-using System.Windows.Markup;
 using Welrora.Windows.Common;
 using Welrora.Windows.Controls;
 using Welrora.Windows.ViewModels;
