@@ -27,6 +27,9 @@ namespace Welrora.Server
         private const byte Success = 1, LoginRequired = 4, WrongPassword = 16;
 
         private readonly byte[] _privateKey;
+        // One entropy for every account, the same after a restart: the client keeps a part shared
+        // by all logins ("any") under it.
+        private readonly byte[] _entropy;
         private readonly List<User> _users = new List<User>();
         private readonly List<Device> _devices = new List<Device>();
         private readonly List<Message> _messages = new List<Message>();
@@ -34,6 +37,10 @@ namespace Welrora.Server
         public WelroraService(byte[] privateKey)
         {
             _privateKey = privateKey;
+            using (var sha = SHA256.Create())
+            {
+                _entropy = sha.ComputeHash(privateKey).Take(16).ToArray();
+            }
         }
 
         #region Accounts
@@ -45,7 +52,7 @@ namespace Welrora.Server
             var user = FindUser(email);
             if (user == null)
             {
-                user = new User { Id = Guid.NewGuid(), Email = email, PasswordHash = param.Request["password"], Entropy = NewEntropy() };
+                user = new User { Id = Guid.NewGuid(), Email = email, PasswordHash = param.Request["password"], Login = string.Empty };
                 _users.Add(user);
             }
 
@@ -58,8 +65,8 @@ namespace Welrora.Server
             {
                 response["login"] = user.Login;
                 response["userId"] = user.Id.ToString();
-                response["entropy"] = user.Entropy.GetBase64();
-                response["resultCode"] = (user.Login == null ? Success | LoginRequired : Success).ToString();
+                response["entropy"] = _entropy.GetBase64();
+                response["resultCode"] = (user.Login == string.Empty ? Success | LoginRequired : Success).ToString();
             }
 
             return new LoginResponse(new LoginResponseBody(param.GetResponse(response)));
@@ -80,7 +87,7 @@ namespace Welrora.Server
         public SearchContactsResponse SearchContacts(SearchContactsRequest request)
         {
             var result = new ArrayOfString();
-            result.AddRange(_users.Where(x => x.Login != null && x.Login.IndexOf(request.Body.str ?? string.Empty, StringComparison.OrdinalIgnoreCase) >= 0).Select(x => x.Login));
+            result.AddRange(_users.Where(x => x.Login != string.Empty && x.Login.IndexOf(request.Body.str ?? string.Empty, StringComparison.OrdinalIgnoreCase) >= 0).Select(x => x.Login));
             return new SearchContactsResponse(new SearchContactsResponseBody(result));
         }
 
@@ -89,7 +96,7 @@ namespace Welrora.Server
             var xml = ReadXml(request.Body.crypted);
             var user = Authenticate(xml);
             var login = (string)xml.Element("contactLogin");
-            var contact = _users.FirstOrDefault(x => x != user && string.Equals(x.Login, login, StringComparison.OrdinalIgnoreCase));
+            var contact = _users.FirstOrDefault(x => x != user && x.Login != string.Empty && string.Equals(x.Login, login, StringComparison.OrdinalIgnoreCase));
             if (contact != null && !user.Contacts.Contains(contact.Id))
                 user.Contacts.Add(contact.Id);
 
@@ -398,23 +405,12 @@ namespace Welrora.Server
             return new DeviceDto { Id = device.Id, Key = device.Key, Name = device.Name, State = device.State, Type = DeviceType.Windows };
         }
 
-        private static byte[] NewEntropy()
-        {
-            var entropy = new byte[16];
-            using (var random = RandomNumberGenerator.Create())
-            {
-                random.GetBytes(entropy);
-            }
-            return entropy;
-        }
-
         private class User
         {
             public Guid Id;
             public string Email;
             public string PasswordHash;
             public string Login;
-            public byte[] Entropy;
             public readonly List<Guid> Contacts = new List<Guid>();
         }
 

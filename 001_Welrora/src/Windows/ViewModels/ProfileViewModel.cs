@@ -89,6 +89,9 @@ namespace Welrora.Windows.ViewModels
                         App.SessionData.Login = this.Login;
                         Settings.Default.Login = this.Login;
                         Settings.Default.Save();
+                        // The key pair was stored under the login of the sign-in; the next
+                        // sign-in looks it up under the new name.
+                        await App.Storage.Keys.Save();
 
                         if (ProfileChanged != null)
                         {
