@@ -97,10 +97,19 @@ namespace Welrora.Server
             var user = Authenticate(xml);
             var login = (string)xml.Element("contactLogin");
             var contact = _users.FirstOrDefault(x => x != user && x.Login != string.Empty && string.Equals(x.Login, login, StringComparison.OrdinalIgnoreCase));
-            if (contact != null && !user.Contacts.Contains(contact.Id))
-                user.Contacts.Add(contact.Id);
+            if (contact == null)
+                return new AddContactResponse(new AddContactResponseBody(null));
 
-            return new AddContactResponse(new AddContactResponseBody(contact != null ? ToContactDto(contact) : null));
+            // Contacts go both ways: members re-key a message only for their own contacts.
+            if (!user.Contacts.Contains(contact.Id))
+                user.Contacts.Add(contact.Id);
+            if (!contact.Contacts.Contains(user.Id))
+                contact.Contacts.Add(user.Id);
+
+            // The client keeps every device it is given here, so only verified ones are sent.
+            var dto = ToContactDto(contact);
+            dto.Devices = dto.Devices.Where(x => x.State == DeviceState.Verified).ToArray();
+            return new AddContactResponse(new AddContactResponseBody(dto));
         }
 
         public GetContactsResponse GetContacts(GetContactsRequest request)
@@ -116,7 +125,7 @@ namespace Welrora.Server
 
         /// <summary>
         /// The device with this public key, or a new one: a user's first device is verified, a
-        /// later one waits until a verified device approves it.
+        /// later one, or a deleted one that comes back, waits until a verified device approves it.
         /// </summary>
         public UpdatePublicKeyResponse UpdatePublicKey(UpdatePublicKeyRequest request)
         {
@@ -134,6 +143,11 @@ namespace Welrora.Server
                     State = _devices.Any(x => x.UserId == user.Id) ? DeviceState.Unverified : DeviceState.Verified
                 };
                 _devices.Add(device);
+            }
+            else if (device.State == DeviceState.Deleted)
+            {
+                // A deleted device that signs in again waits for a verified device's approval.
+                device.State = DeviceState.Unverified;
             }
 
             return new UpdatePublicKeyResponse(new UpdatePublicKeyResponseBody(param.GetResponse(ToDeviceDto(device))));
@@ -291,7 +305,7 @@ namespace Welrora.Server
                     TimeStamp = x.History[0].TimeStamp,
                     Header = x.Headers[args.DeviceId],
                     Body = x.Body,
-                    Members = Members(x).Select(u => new MessageMemberDto { Id = u.Id, Login = u.Login }).ToArray()
+                    Members = Members(x).Select(u => new MessageMemberDto { Id = u.Id, Login = u.Login, IsReadonly = u.Id == x.OwnerId }).ToArray()
                 })
                 .ToArray();
 
