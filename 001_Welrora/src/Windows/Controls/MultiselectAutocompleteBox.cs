@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Collections.Specialized;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -43,6 +44,7 @@ namespace Welrora.Windows.Controls
 
 		private ObservableCollection<object> _selectedItems;
 		private BindingExpression<bool> _isReadonlyBidingExpression;
+		private bool _isChangingSelectedItems;
 
 		protected override void OnKeyDown(KeyEventArgs e)
 		{
@@ -168,6 +170,9 @@ namespace Welrora.Windows.Controls
 
 		void _selectedItems_CollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
 		{
+			// The box's own changes reach the bound list once, without coming back as an outside
+			// change.
+			_isChangingSelectedItems = true;
 			if (e.NewItems != null)
 			{
 				foreach (object item in e.NewItems)
@@ -185,6 +190,17 @@ namespace Welrora.Windows.Controls
 					SelectedItems.Remove(item);
 				}
 			}
+			_isChangingSelectedItems = false;
+		}
+
+		/// <summary>
+		/// A change made to the bound list from outside, such as a restored selection, rebuilds the
+		/// tags and _selectedItems from it.
+		/// </summary>
+		private void SelectedItems_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
+		{
+			if (!_isChangingSelectedItems)
+				ResetSelectedItems();
 		}
 
 		private void RemoveItem(object item)
@@ -231,21 +247,38 @@ namespace Welrora.Windows.Controls
 
 		public void OnSelectedItemsChanged(IEnumerable oldValue, IEnumerable newValue)
 		{
-			// Rebuilds only when a foreign list is assigned; tags wait for OnApplyTemplate if
-			// WrapPanel is still null.
+			if (oldValue is INotifyCollectionChanged)
+				((INotifyCollectionChanged)oldValue).CollectionChanged -= SelectedItems_CollectionChanged;
+			if (newValue is INotifyCollectionChanged)
+				((INotifyCollectionChanged)newValue).CollectionChanged += SelectedItems_CollectionChanged;
+
+			// Rebuilds only when a foreign list is assigned.
 			if (!Equals(SelectedItems, _selectedItems))
+				ResetSelectedItems();
+		}
+
+		/// <summary>
+		/// Replaces the tags and _selectedItems with the items of SelectedItems; tags wait for
+		/// OnApplyTemplate if WrapPanel is still null.
+		/// </summary>
+		private void ResetSelectedItems()
+		{
+			if (WrapPanel != null)
 			{
-				_selectedItems = new ObservableCollection<object>();
-				if (SelectedItems != null)
-				{
-					foreach (var item in SelectedItems)
-					{
-						_selectedItems.Add(item);
-						AddItem(item);
-					}
-				}
-				_selectedItems.CollectionChanged += _selectedItems_CollectionChanged;
+				foreach (var tag in WrapPanel.Children.OfType<AutocompleteBoxSelectedItem>().ToList())
+					WrapPanel.Children.Remove(tag);
 			}
+
+			_selectedItems = new ObservableCollection<object>();
+			if (SelectedItems != null)
+			{
+				foreach (var item in SelectedItems)
+				{
+					_selectedItems.Add(item);
+					AddItem(item);
+				}
+			}
+			_selectedItems.CollectionChanged += _selectedItems_CollectionChanged;
 		}
 
 		protected override void RefreshView()
