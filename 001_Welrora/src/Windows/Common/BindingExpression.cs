@@ -34,7 +34,7 @@ namespace Welrora.Windows.Common
          "Value",
          typeof(T),
          typeof(BindingExpression<T>),
-         new PropertyMetadata(null)
+         new PropertyMetadata(default(T))
          );
 
         public T GetValue(object obj)

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using System.Windows;
 using Welrora.Core;
@@ -95,7 +96,7 @@ namespace Welrora.Windows.ViewModels
 			}
 		}
 
-		protected override void OnPropertyChanged(string propertyName = null)
+		protected override void OnPropertyChanged([CallerMemberName] string propertyName = null)
 		{
 			if ((propertyName == "Name" || propertyName == "Password") && SaveCommand != null)
 				SaveCommand.RaiseCanExecuteChanged();

@@ -28,6 +28,8 @@ namespace Welrora.Windows.Views
 
         private void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
+            // A row that leaves its list gets WPF's disconnected-item sentinel as DataContext.
+            if (!(DataContext is FileViewModel)) return;
             _viewModel = (FileViewModel) DataContext;
             _viewModel.PropertyChanged += OnViewModelPropertyChanged;
             _viewModel.Members.CollectionChanged += Members_CollectionChanged;

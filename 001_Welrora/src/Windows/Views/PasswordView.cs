@@ -22,11 +22,12 @@ namespace Welrora.Windows.Views
         }
 
         /// <summary>
-        /// Requires DataContext to be a non-null PasswordViewModel; any other value fails at the
-        /// cast or at the subscriptions below.
+        /// Subscribes to a new PasswordViewModel. Any other value, such as the disconnected-item
+        /// sentinel a row gets when it leaves its list, is ignored.
         /// </summary>
         private void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
+            if (!(DataContext is PasswordViewModel)) return;
             _viewModel = (PasswordViewModel) DataContext;
             _viewModel.PropertyChanged += OnViewModelPropertyChanged;
             _viewModel.Members.CollectionChanged += Members_CollectionChanged;
