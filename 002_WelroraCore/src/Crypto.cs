@@ -14,12 +14,13 @@ namespace Welrora.Core
         public static KeyPair GenerateKeyPair()
         {
             var cp = new CspParameters {ProviderType = 1};
-            var RSAalg = new RSACryptoServiceProvider(2048, cp);
+            using (var RSAalg = new RSACryptoServiceProvider(2048, cp))
+            {
+                var privKey = RSAalg.ExportCspBlob(true);
+                var pubKey = RSAalg.ExportCspBlob(false);
 
-            var privKey = RSAalg.ExportCspBlob(true);
-            var pubKey = RSAalg.ExportCspBlob(false);
-
-            return new KeyPair(pubKey, privKey);
+                return new KeyPair(pubKey, privKey);
+            }
         }
 
         public static byte[] GetHash(string str)
@@ -114,9 +115,11 @@ namespace Welrora.Core
             foreach (var publicKey in publicKeys)
             {
                 var cp = new CspParameters { ProviderType = 1 };
-                var RSAalg = new RSACryptoServiceProvider(cp);
-                RSAalg.ImportCspBlob(publicKey.Value);
-                result.Headers.Add(publicKey.Key, RSAalg.Encrypt(sessionKey, false));
+                using (var RSAalg = new RSACryptoServiceProvider(cp))
+                {
+                    RSAalg.ImportCspBlob(publicKey.Value);
+                    result.Headers.Add(publicKey.Key, RSAalg.Encrypt(sessionKey, false));
+                }
             }
 
             return result;
@@ -147,10 +150,12 @@ namespace Welrora.Core
             byte[] key;
 
             var cp = new CspParameters { ProviderType = 1 };
-            var RSAalg = new RSACryptoServiceProvider(cp);
-            RSAalg.ImportCspBlob(privateKey);
+            using (var RSAalg = new RSACryptoServiceProvider(cp))
+            {
+                RSAalg.ImportCspBlob(privateKey);
 
-            key = RSAalg.Decrypt(header, false);
+                key = RSAalg.Decrypt(header, false);
+            }
 
             byte[] encrypted;
             using (var aes = new RijndaelManaged { KeySize = 256 })
@@ -206,17 +211,19 @@ namespace Welrora.Core
         public static T Dencrypt<T>(CryptedData cryptedData, byte[] privateKey)
         {
             var cp = new CspParameters { ProviderType = 1 };
-            var RSAalg = new RSACryptoServiceProvider(cp);
-            RSAalg.ImportCspBlob(privateKey);
-
-            foreach (var header in cryptedData.Headers)
+            using (var RSAalg = new RSACryptoServiceProvider(cp))
             {
-                try
+                RSAalg.ImportCspBlob(privateKey);
+
+                foreach (var header in cryptedData.Headers)
                 {
-                    cryptedData.SessionKey = RSAalg.Decrypt(header.Value, false);
-                    break;
+                    try
+                    {
+                        cryptedData.SessionKey = RSAalg.Decrypt(header.Value, false);
+                        break;
+                    }
+                    catch { }
                 }
-                catch { }
             }
 
             if (cryptedData.Body != null && cryptedData.SessionKey != null && cryptedData.SessionKey.Length > 0)

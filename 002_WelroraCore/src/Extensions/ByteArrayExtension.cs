@@ -12,7 +12,7 @@ namespace Welrora.Core.Extensions
         public static string GetString(this byte[] bytes)
         {
             var chars = new char[bytes.Length / sizeof(char)];
-            Buffer.BlockCopy(bytes, 0, chars, 0, bytes.Length);
+            Buffer.BlockCopy(bytes, 0, chars, 0, chars.Length * sizeof(char));
             return new string(chars);
         }
     }

@@ -61,6 +61,16 @@ namespace Welrora.Core.Extensions
                 }
             }
 
+            // Each element of the second must match exactly one of the first as well, so the
+            // matches pair off one to one and lengths of any sequence are compared.
+            foreach (var secondElement in second)
+            {
+                if (first.Count(x => compareFunc.Invoke(x, secondElement)) != 1)
+                {
+                    return false;
+                }
+            }
+
             return true;
         }
     }

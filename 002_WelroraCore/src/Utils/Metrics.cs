@@ -35,7 +35,8 @@ namespace Welrora.Core.Utils
             var result = 0;
             foreach (var sourceWord in source)
             {
-                var currentMin = target.Min(x => GetDistance(sourceWord, x));
+                // With no target words, a source word's distance is its length, as against "".
+                var currentMin = target.DefaultIfEmpty(string.Empty).Min(x => GetDistance(sourceWord, x));
                 result += currentMin;
             }
 
