@@ -141,7 +141,8 @@ namespace Welrora.Windows
                         File.Delete(fileName);
                         Storage.DecryptedFiles.Remove(fileName);
                     }
-                });
+                }).Unwrap().ContinueWith(t => Managers.WindowsManager.NotifyIcon.ShowError("Welrora", t.Exception.GetBaseException().Message),
+                    TaskContinuationOptions.OnlyOnFaulted);
             }
         }
 
@@ -153,12 +154,6 @@ namespace Welrora.Windows
                 Managers.WindowsManager.NotifyIcon = new NotifyIconManager(notifyIcon);
 
                 base.OnStartup(e);
-
-                // двойной щелчок по файлу
-                if (e.Args.Length > 0)
-                {
-                    OpenCpyptedFile(e.Args[0]);
-                }
 
                 // Copies left by an earlier abnormal exit are deleted. Pop returns null once the
                 // list is empty, which ends the loop.
@@ -174,7 +169,20 @@ namespace Welrora.Windows
                     }
                     catch 
                     {
+                        // Pop would only return the same path again. A copy gone with its folder is
+                        // dropped; one that cannot be deleted yet, such as one still open in its
+                        // program, stays listed for the next exit or start.
+                        if (File.Exists(file))
+                            break;
+                        Storage.DecryptedFiles.Remove(file);
                     }
+                }
+
+                // двойной щелчок по файлу
+                // The file opens after the cleanup, so the loop cannot delete or drop its copy.
+                if (e.Args.Length > 0)
+                {
+                    OpenCpyptedFile(e.Args[0]);
                 }
 
                 // The handler is attached only after a successful sign-in.
@@ -234,6 +242,9 @@ namespace Welrora.Windows
                 }
                 catch
                 {
+                    if (File.Exists(file))
+                        break;
+                    Storage.DecryptedFiles.Remove(file);
                 }
             }
         }

@@ -28,6 +28,7 @@ namespace Welrora.Windows
             InitializeComponent();
             DataContext = App.ViewModels.MainViewModel;
             Application.Current.MainWindow = this;
+            IsVisibleChanged += App.ViewModels.NotifyIconViewModel.MainWindow_IsVisibleChanged;
             Loaded += MainWindow_Loaded;
             Drop += MainWindow_Drop;
         }

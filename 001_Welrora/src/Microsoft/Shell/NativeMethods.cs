@@ -10,7 +10,7 @@ namespace Microsoft.Shell
     {
         public delegate nint MessageHandler(WM uMsg, nint wParam, nint lParam, out bool handled);
 
-        [DllImport("shell32.dll", EntryPoint = "CommandLineToArgvW", CharSet = CharSet.Unicode)]
+        [DllImport("shell32.dll", EntryPoint = "CommandLineToArgvW", CharSet = CharSet.Unicode, SetLastError = true)]
         private static extern nint _CommandLineToArgvW([MarshalAs(UnmanagedType.LPWStr)] string cmdLine, out int numArgs);
 
         [DllImport("kernel32.dll", EntryPoint = "LocalFree", SetLastError = true)]

@@ -210,7 +210,7 @@ namespace Welrora.Windows.Controls
 			foreach (var child in WrapPanel.Children)
 			{
 				var selected = child as AutocompleteBoxSelectedItem;
-				if (selected != null && selected.Content == item)
+				if (selected != null && selected.Tag == item)
 				{
 					WrapPanel.Children.Remove(selected);
 					break;
@@ -222,7 +222,9 @@ namespace Welrora.Windows.Controls
 		{
 			if (WrapPanel != null)
 			{
-				var selectedItem = new AutocompleteBoxSelectedItem();
+				// Tag keeps the item itself, since Content is only its formatted text without a
+				// template.
+				var selectedItem = new AutocompleteBoxSelectedItem { Tag = item };
 				if (ItemTemplate != null)
 				{
 					selectedItem.Content = item;

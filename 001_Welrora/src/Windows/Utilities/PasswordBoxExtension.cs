@@ -72,6 +72,13 @@ namespace Welrora.Windows.Utilities
         static void pwd_Loaded(object sender, RoutedEventArgs e)
         {
             var pwdBox = sender as PasswordBox;
+            // A box loaded again after Unloaded gets back the handlers that Unloaded removed.
+            if (!_inistialised.Contains(pwdBox))
+            {
+                pwdBox.PasswordChanged += new RoutedEventHandler(pwd_PasswordChanged);
+                pwdBox.GotFocus += new RoutedEventHandler(pwd_GotFocus);
+                _inistialised.Add(pwdBox);
+            }
             CheckShowWatermark(pwdBox);
         }
 
@@ -105,6 +112,7 @@ namespace Welrora.Windows.Utilities
             var pwdBox = sender as PasswordBox;
             pwdBox.PasswordChanged -= new RoutedEventHandler(pwd_PasswordChanged);
             pwdBox.GotFocus -= new RoutedEventHandler(pwd_GotFocus);
+            _inistialised.Remove(pwdBox);
         }
     }
 

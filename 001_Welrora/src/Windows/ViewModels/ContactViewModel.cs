@@ -26,9 +26,9 @@ namespace Welrora.Windows.ViewModels
             {
                 if (!_verified)
                 {
-                    // Reading while unverified overwrites the stored description, so it stays the
-                    // placeholder text even after Verified becomes true, until it is set again.
-                    _description = (string)Application.Current.FindResource("Main_UnverifiedUser");
+                    // An unverified contact shows the placeholder text; the stored description is
+                    // kept for when Verified becomes true.
+                    return (string)Application.Current.FindResource("Main_UnverifiedUser");
                 }
                 return _description;
             }

@@ -154,15 +154,15 @@ namespace Welrora.Windows.ViewModels
             }
 
             // The flag stops the AllContacts setter from re-adding or clearing the selection while
-            // this handler is only syncing the checkbox. Example: 3 of 3 filtered contacts
-            // selected sets AllContacts to true without touching the list.
+            // this handler is only syncing the checkbox. Example: 3 of 3 contacts selected sets
+            // AllContacts to true without touching the list.
             if (!_manualSelectionChanging)
             {
                 _manualSelectionChanging = true;
 
-                // Compares against the filtered list, not all contacts, so selecting every search
-                // hit can tick AllContacts even when other contacts stay unselected.
-                AllContacts = SelectedContacts.Count == FilteredContacts.Count;
+                // Compares against all contacts, not the filtered list, so selecting every search
+                // hit does not tick AllContacts while other contacts stay unselected.
+                AllContacts = SelectedContacts.Count == _contacts.Count;
 
                 _manualSelectionChanging = false;
             }
@@ -295,7 +295,7 @@ namespace Welrora.Windows.ViewModels
                     _contacts.Add(contactViewModel);
 
                     // Keeps "all contacts" true by selecting the newcomer; this add goes through
-                    // the collection handler, which re-checks AllContacts against the filtered
+                    // the collection handler, which re-checks AllContacts against the contact
                     // count.
                     if (AllContacts)
                     {

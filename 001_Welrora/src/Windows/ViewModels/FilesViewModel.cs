@@ -76,6 +76,8 @@ namespace Welrora.Windows.ViewModels
 		private async void SaveFile(FileViewModel file)
 		{
 			var response = await Task.Factory.StartNew(() => App.Service.GetMessage(file.Id.ToString()));
+			if (response.Error != null || response.Response == null)
+				return;
 			var fileModel = App.Storage.Files.First(x => x.Id == file.Id);
 			fileModel.Alias = file.FileAlias;
 

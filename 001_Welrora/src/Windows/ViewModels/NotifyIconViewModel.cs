@@ -10,8 +10,6 @@ namespace Welrora.Windows.ViewModels
     {
         public NotifyIconViewModel()
         {
-            // The handler is attached only if this model is built before Startup fires.
-            Application.Current.Startup += Current_Startup;
             ShowWindowCommand = new RelayCommand(() => {
                 // Creates the main window if none exists yet, then shows it.
                 if (Application.Current.MainWindow == null) Application.Current.MainWindow = new MainWindow();
@@ -32,15 +30,11 @@ namespace Welrora.Windows.ViewModels
             });
         }
 
-        private void Current_Startup(object sender, StartupEventArgs e)
-        {
-            // Visibility changes re-evaluate whether Show and Hide can run. This is wired only
-            // when a main window already exists at startup.
-            if (Application.Current.MainWindow != null)
-                Application.Current.MainWindow.IsVisibleChanged += MainWindow_IsVisibleChanged;
-        }
-
-        private void MainWindow_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
+        /// <summary>
+        /// Visibility changes re-evaluate whether Show and Hide can run. Every MainWindow wires
+        /// this when it is made, at sign-in or by the show command.
+        /// </summary>
+        internal void MainWindow_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
             ShowWindowCommand.RaiseCanExecuteChanged();
             HideWindowCommand.RaiseCanExecuteChanged();

@@ -28,6 +28,11 @@ namespace Welrora.Windows.Views
 
         private void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
+            if (_viewModel != null)
+            {
+                _viewModel.PropertyChanged -= OnViewModelPropertyChanged;
+                _viewModel.Members.CollectionChanged -= Members_CollectionChanged;
+            }
             // A row that leaves its list gets WPF's disconnected-item sentinel as DataContext.
             if (!(DataContext is FileViewModel)) return;
             _viewModel = (FileViewModel) DataContext;

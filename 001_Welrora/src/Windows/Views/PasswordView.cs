@@ -22,11 +22,16 @@ namespace Welrora.Windows.Views
         }
 
         /// <summary>
-        /// Subscribes to a new PasswordViewModel. Any other value, such as the disconnected-item
-        /// sentinel a row gets when it leaves its list, is ignored.
+        /// Leaves the previous PasswordViewModel and subscribes to a new one. Any other value, such
+        /// as the disconnected-item sentinel a row gets when it leaves its list, is ignored.
         /// </summary>
         private void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
+            if (_viewModel != null)
+            {
+                _viewModel.PropertyChanged -= OnViewModelPropertyChanged;
+                _viewModel.Members.CollectionChanged -= Members_CollectionChanged;
+            }
             if (!(DataContext is PasswordViewModel)) return;
             _viewModel = (PasswordViewModel) DataContext;
             _viewModel.PropertyChanged += OnViewModelPropertyChanged;

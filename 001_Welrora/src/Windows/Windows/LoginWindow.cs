@@ -52,6 +52,7 @@ namespace Welrora.Windows.Windows
         private void LoginWindow_Unloaded(object sender, RoutedEventArgs e)
         {
             App.ViewModels.LoginViewModel.Logined -= Logined;
+            App.ViewModels.LoginViewModel.PropertyChanged -= LoginViewModel_PropertyChanged;
         }
 
         private void LoginWindow_Loaded(object sender, RoutedEventArgs e)

@@ -25,7 +25,7 @@ namespace Welrora.Windows.Common.Service
             var cryptedParams = new CryptedParams<Dictionary<string, string>, Dictionary<string, string>>(new Dictionary<string, string>
             {
                 {"email", email},
-                {"language", "en"},
+                {"language", lang},
                 {"password", passwordHash.GetBase64()}
             },
                 App.Storage.Keys.ServerPublicKey);
