@@ -23,10 +23,9 @@ namespace Welrora.Core.Extensions
             {
                 result[i] = array0[i];
             }
-            int n = n0;
             for (var i = from; i <= to; i++)
             {
-                result[i - from + n] = array1[i];
+                result[i - from + n0] = array1[i];
             }
 
             return result;

@@ -19,11 +19,11 @@ namespace Welrora.Windows.Common
 
 		public LocalKeysStorage()
 		{
-			var steamResource = Application.GetResourceStream(new Uri(Constants.Path.ServerPublicKeyPath, UriKind.Relative));
+			var streamResource = Application.GetResourceStream(new Uri(Constants.Path.ServerPublicKeyPath, UriKind.Relative));
 			// If the resource stream is missing, ServerPublicKey stays null.
-			if (steamResource != null)
+			if (streamResource != null)
 			{
-				using (Stream fileStream = steamResource.Stream)
+				using (Stream fileStream = streamResource.Stream)
 				{
 					var serverPublicKey = new byte[fileStream.Length];
 					// Assumes a single Read fills the whole buffer; the key length is the resource

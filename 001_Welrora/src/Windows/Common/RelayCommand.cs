@@ -107,9 +107,9 @@ namespace Welrora.Windows.Common
         {
             // The handler is copied first so an unsubscribe on another thread cannot leave a null
             // call.
-            var chandler = CanExecuteChanged;
-            if (chandler != null)
-                chandler(this, EventArgs.Empty);
+            var handler = CanExecuteChanged;
+            if (handler != null)
+                handler(this, EventArgs.Empty);
         }
 
         public bool CanExecute(object parameter)

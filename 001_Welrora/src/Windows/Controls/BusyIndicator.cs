@@ -106,7 +106,7 @@ namespace Welrora.Windows.Controls
                         // Positioning waits for Loaded because ActualWidth and ActualHeight are
                         // zero before layout. Panels other than StackPanel and Grid get no
                         // offsets.
-                        busyIndicator.Loaded += (param0, param1) =>
+                        busyIndicator.Loaded += (sender, args) =>
                         {
                             if (panel is StackPanel)
                             {

@@ -43,7 +43,7 @@ namespace Welrora.Windows.Controls
 		}
 
 		private ObservableCollection<object> _selectedItems;
-		private BindingExpression<bool> _isReadonlyBidingExpression;
+		private BindingExpression<bool> _isReadonlyBindingExpression;
 		private bool _isChangingSelectedItems;
 
 		protected override void OnKeyDown(KeyEventArgs e)
@@ -57,7 +57,7 @@ namespace Welrora.Windows.Controls
 				{
 					var item = _selectedItems.Last();
 					// Without a read-only binding every tag can be removed this way.
-					if (_isReadonlyBidingExpression == null || !_isReadonlyBidingExpression.GetValue(item))
+					if (_isReadonlyBindingExpression == null || !_isReadonlyBindingExpression.GetValue(item))
 						_selectedItems.Remove(item);
 				}
 			}
@@ -78,11 +78,11 @@ namespace Welrora.Windows.Controls
 		{
 			get
 			{
-				if (_isReadonlyBidingExpression == null)
+				if (_isReadonlyBindingExpression == null)
 					return null;
-				return _isReadonlyBidingExpression.Binding;
+				return _isReadonlyBindingExpression.Binding;
 			}
-			set { _isReadonlyBidingExpression = new BindingExpression<bool>(value); }
+			set { _isReadonlyBindingExpression = new BindingExpression<bool>(value); }
 		}
 
 		public string IsReadonlyMemberPath
@@ -236,9 +236,9 @@ namespace Welrora.Windows.Controls
 				}
 				selectedItem.DeleteButtonClick += (s, se) => _selectedItems.Remove(item);
 
-				if (_isReadonlyBidingExpression != null)
+				if (_isReadonlyBindingExpression != null)
 				{
-					selectedItem.IsEnabled = !_isReadonlyBidingExpression.GetValue(item);
+					selectedItem.IsEnabled = !_isReadonlyBindingExpression.GetValue(item);
 				}
 
 				// Keeps the panel's last child last, with tags before it; the panel must hold at

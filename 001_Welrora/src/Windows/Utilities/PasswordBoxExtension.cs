@@ -1,7 +1,4 @@
-using System.Windows;
 using System.Linq;
-using System;
-using System.Windows.Controls;
 
 namespace Welrora.Windows.Utilities
 {

@@ -50,7 +50,7 @@ namespace Welrora.Windows.ViewModels
                     })));
             State = VisualState.Normal;
 
-            PropertyChanged += PasswordViewModel_PropertyChanged;
+            PropertyChanged += FileViewModel_PropertyChanged;
             // The handler keeps AvailableMembers in step with contacts added or removed after
             // construction.
             App.Storage.Contacts.CollectionChanged += Contacts_CollectionChanged;
@@ -80,7 +80,7 @@ namespace Welrora.Windows.ViewModels
             }
         }
 
-        private void PasswordViewModel_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        private void FileViewModel_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
         }
 

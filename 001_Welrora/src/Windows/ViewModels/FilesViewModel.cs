@@ -17,7 +17,7 @@ namespace Welrora.Windows.ViewModels
 {
 	public class FilesViewModel : BaseViewModel
 	{
-		private List<FileViewModel> _passwords;
+		private List<FileViewModel> _files;
 		private ObservableCollection<FileViewModel> _public;
 		private ObservableCollection<FileViewModel> _private;
 
@@ -51,15 +51,15 @@ namespace Welrora.Windows.ViewModels
 
 		private void ShowFileAlias(FileViewModel file)
 		{
-			foreach (var password in _passwords)
-				password.State = password == file ? FileViewModel.VisualState.ShowFileAlias : FileViewModel.VisualState.Normal;
+			foreach (var item in _files)
+				item.State = item == file ? FileViewModel.VisualState.ShowFileAlias : FileViewModel.VisualState.Normal;
 			LoadHistory(file);
 		}
 
 		private void ShowMembers(FileViewModel file)
 		{
-			foreach (var password in _passwords)
-				password.State = password == file ? FileViewModel.VisualState.ShowMembers : FileViewModel.VisualState.Normal;
+			foreach (var item in _files)
+				item.State = item == file ? FileViewModel.VisualState.ShowMembers : FileViewModel.VisualState.Normal;
 			LoadHistory(file);
 		}
 
@@ -67,8 +67,8 @@ namespace Welrora.Windows.ViewModels
 		{
 			// Calling this again on the file already showing history, or on one in another state,
 			// returns it to Normal, so the command toggles.
-			foreach (var password in _passwords)
-				password.State = password == file && file.State == FileViewModel.VisualState.Normal
+			foreach (var item in _files)
+				item.State = item == file && file.State == FileViewModel.VisualState.Normal
 					? FileViewModel.VisualState.ShowHistory : FileViewModel.VisualState.Normal;
 			LoadHistory(file);
 		}
@@ -157,12 +157,10 @@ namespace Welrora.Windows.ViewModels
 			// An empty local store forces a full download even if a last-sync time was saved.
 			if (!App.Storage.Files.Any())
 				lastUpdate = null;
-			var whiteCrymers = await LoadFiles(lastUpdate);
-
-			_passwords = whiteCrymers;
+			_files = await LoadFiles(lastUpdate);
 			Private = new ObservableCollection<FileViewModel>();
 			Public = new ObservableCollection<FileViewModel>();
-			foreach (var p in _passwords)
+			foreach (var p in _files)
 			{
 				// A file is private only when every member is the current user; any other member
 				// puts it in the shared list.

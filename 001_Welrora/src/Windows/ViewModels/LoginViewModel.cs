@@ -11,9 +11,6 @@ using Welrora.Windows.Common.Service;
 
 namespace Welrora.Windows.ViewModels
 {
-    using System;
-    using System.Windows;
-    using System.Threading.Tasks;
     using System.Security.Principal;
 
 
@@ -45,11 +42,11 @@ namespace Welrora.Windows.ViewModels
         {
             this._first = true;
             this.EnterCommand = new RelayCommand(
-                    new Action(() =>
+                    () =>
                     {
                         this.Enter();
-                    }),
-                    new Func<bool>(() => (Validator.Email(this.Email) == ValidationResult.Valid) && this.PasswordHash != null)
+                    },
+                    () => (Validator.Email(this.Email) == ValidationResult.Valid) && this.PasswordHash != null
             );
         }
         #endregion
@@ -108,18 +105,14 @@ namespace Welrora.Windows.ViewModels
 
             // The service call runs on the thread pool. Message is cleared and IsBusy set first so
             // the screen reflects the pending request.
-            var serverResult = await Task<ServerResponse<LoginResult>>
+            var response = await Task<ServerResponse<LoginResult>>
                 .Factory
                 .StartNew(() => this.Login());
 
-            ServerResponse<LoginResult> response;
-
             // A non-null Error means the call itself failed, which is shown as server not found.
             // Otherwise the result code decides.
-            if (serverResult.Error == null)
+            if (response.Error == null)
             {
-                response = serverResult;
-
                 // ResultCode is a set of flags. Success combined with NotVerified or LoginRequired
                 // still counts as a successful sign-in.
                 if ((response.Response.ResultCode & LoginResultCode.Success) == LoginResultCode.Success)

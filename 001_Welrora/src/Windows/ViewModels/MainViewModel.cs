@@ -26,7 +26,7 @@ namespace Welrora.Windows.ViewModels
 		private string _message;
 
 		private ObservableCollection<UnverifiedDeviceViewModel> _unverifiedDevices;
-		private ContactsViewModel _сontacts;
+		private ContactsViewModel _contacts;
 		private PasswordsViewModel _passwords;
 		private FilesViewModel _files;
 
@@ -58,10 +58,10 @@ namespace Welrora.Windows.ViewModels
 
 		public ContactsViewModel Contacts
 		{
-			get { return _сontacts; }
+			get { return _contacts; }
 			set
 			{
-				_сontacts = value;
+				_contacts = value;
 				OnPropertyChanged();
 			}
 		}

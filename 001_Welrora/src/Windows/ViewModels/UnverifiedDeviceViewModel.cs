@@ -174,8 +174,8 @@ namespace Welrora.Windows.ViewModels
                     byte[] sessionKey = crypted.SessionKey;
                     // Passing null data means only the session key is encrypted, and only for
                     // DeviceId.
-                    var sh = Crypto.Encrypt<byte[]>(null, sessionKey, new Dictionary<Guid, byte[]> { { DeviceId, Key } });
-                    foreach (KeyValuePair<Guid, byte[]> pair in sh.Headers)
+                    var encrypted = Crypto.Encrypt<byte[]>(null, sessionKey, new Dictionary<Guid, byte[]> { { DeviceId, Key } });
+                    foreach (KeyValuePair<Guid, byte[]> pair in encrypted.Headers)
                     {
                         // Each new header keeps the source MessageId, so it attaches to the same
                         // message.

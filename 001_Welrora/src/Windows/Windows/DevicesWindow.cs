@@ -11,14 +11,14 @@ namespace Welrora.Windows.Windows
         {
             InitializeComponent();
             DataContext = App.ViewModels.DevicesViewModel;
-            Loaded += LoginWindow_Loaded;
+            Loaded += DevicesWindow_Loaded;
         }
 
         /// <summary>
         /// Init runs on every Loaded rather than in the constructor, so it runs once the window is
         /// shown.
         /// </summary>
-        private void LoginWindow_Loaded(object sender, RoutedEventArgs e)
+        private void DevicesWindow_Loaded(object sender, RoutedEventArgs e)
         {
             App.ViewModels.DevicesViewModel.Init();
         }

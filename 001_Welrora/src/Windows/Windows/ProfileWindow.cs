@@ -12,11 +12,11 @@ namespace Welrora.Windows.Windows
         {
             InitializeComponent();
             DataContext = App.ViewModels.ProfileViewModel;
-            Loaded += LoginWindow_Loaded;
-            Unloaded += LoginWindow_Unloaded;
+            Loaded += ProfileWindow_Loaded;
+            Unloaded += ProfileWindow_Unloaded;
         }
 
-        private void LoginWindow_Unloaded(object sender, RoutedEventArgs e)
+        private void ProfileWindow_Unloaded(object sender, RoutedEventArgs e)
         {
             App.ViewModels.ProfileViewModel.ProfileChanged -= ProfileChanged;
         }
@@ -25,7 +25,7 @@ namespace Welrora.Windows.Windows
         /// Subscribing on Loaded and unsubscribing on Unloaded keeps the shared ProfileViewModel
         /// from calling into a closed window.
         /// </summary>
-        private void LoginWindow_Loaded(object sender, RoutedEventArgs e)
+        private void ProfileWindow_Loaded(object sender, RoutedEventArgs e)
         {
             App.ViewModels.ProfileViewModel.Init();
             App.ViewModels.ProfileViewModel.ProfileChanged += ProfileChanged;
