@@ -1,20 +1,12 @@
-using System;
-using System.CodeDom.Compiler;
-using System.ComponentModel;
-using System.Diagnostics;
-using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Markup;
 
 namespace Welrora.Windows.Views
 {
     /// <summary>
     /// User control for viewing files list and file's content.
     /// </summary>
-    public class FilesView : UserControl, IComponentConnector
+    public partial class FilesView : UserControl
     {
-        private bool _contentLoaded;
-
         /// <summary>
         /// Creates UI element instance.
         /// </summary>
@@ -22,37 +14,5 @@ namespace Welrora.Windows.Views
         {
             InitializeComponent();
         }
-
-        [GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        [DebuggerNonUserCode]
-        public void InitializeComponent()
-        {
-            if (_contentLoaded)
-            {
-                return;
-            }
-            _contentLoaded = true;
-            Application.LoadComponent(this,
-                new Uri("/Welrora;component/views/filesview.xaml", UriKind.Relative));
-        }
-
-        [GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        [DebuggerNonUserCode]
-        internal Delegate _CreateDelegate(Type delegateType, string handler)
-        {
-            return Delegate.CreateDelegate(delegateType, this, handler);
-        }
-
-        #region IComponentConnector Members
-
-        [GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        [DebuggerNonUserCode]
-        [EditorBrowsable(EditorBrowsableState.Never)]
-        void IComponentConnector.Connect(int connectionId, object target)
-        {
-            _contentLoaded = true;
-        }
-
-        #endregion
     }
 }
